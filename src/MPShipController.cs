@@ -62,7 +62,6 @@ public class MPShipController : NetworkBehaviour
         {
             playerNameText.text = PlayerName.Value.ToString();
         }
-        name = $"player {PlayerId.Value}";
         MPController.players.Add(gameObject);
 
         
@@ -77,6 +76,7 @@ public class MPShipController : NetworkBehaviour
             PlayerId.Value = MPController.playerJoins;
             MPController.playerJoins++;
         }
+        name = $"player {PlayerId.Value}";
         shield.SetActive(ShieldEnabled.Value);
         PlayerName.OnValueChanged += playerNameChanged;
         ShieldEnabled.OnValueChanged += ShieldEnabledChanged;
