@@ -90,7 +90,7 @@ public class MPAsteroid : NetworkBehaviour
 
                 if ((int)Size.Value > 0) {
                     for (int i = 0; i < numSplit; i++) {
-                        GameObject temp = Instantiate(asteroid, new Vector3(transform.position.x + Random.Range(-1, 1), transform.position.y + Random.Range(-1, 1), transform.position.z), Quaternion.Euler(0, 0, Random.Range(0f, 360f)));
+                        GameObject temp = Instantiate(asteroid, new Vector3(transform.position.x + Random.Range(-1f, 1f), transform.position.y + Random.Range(-1f, 1f), transform.position.z), Quaternion.Euler(0, 0, Random.Range(0f, 360f)));
                         temp.GetComponent<MPAsteroid>().Size.Value = (Sizes)((int)Size.Value - 1);
                         temp.GetComponent<NetworkObject>().Spawn();
                     }

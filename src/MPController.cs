@@ -30,6 +30,7 @@ public class MPController : MonoBehaviour
                 print("host");
                 NetworkManager.Singleton.GetComponent<UNetTransport>().ConnectAddress = "127.0.0.1";
                 NetworkManager.Singleton.GetComponent<UNetTransport>().ConnectPort = int.Parse(Options.Menu["hostPort"]);
+                NetworkManager.Singleton.GetComponent<UNetTransport>().ServerListenPort = int.Parse(Options.Menu["hostPort"]);
                 NetworkManager.Singleton.StartHost();
             } else {
                 print("client");
@@ -40,7 +41,7 @@ public class MPController : MonoBehaviour
         } else {
             Options.Initialize();
         }
-        if (NetworkManager.Singleton.IsHost) {
+        if (NetworkManager.Singleton.IsServer) {
             spawnCenterAsteroid();
         }
         
@@ -53,6 +54,8 @@ public class MPController : MonoBehaviour
     void Update() {
         if (Input.GetKeyDown(KeyCode.Escape)) {
             NetworkManager.Singleton.Shutdown();
+            players.Clear();
+            playerJoins = 0;
             SceneManager.LoadScene("MainMenu");
         }
     }

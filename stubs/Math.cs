@@ -64,6 +64,5 @@ public static class Mathf
 public static class Random
 {
     static System.Random random = new System.Random();
-    public static int Range(int min, int max) => random.Next(min, max);
     public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
 }

@@ -77,7 +77,7 @@ namespace Unity.Netcode.Transports.UNET
     public class UNetTransport : Component
     {
         public string ConnectAddress;
-        public int ConnectPort;
+        public int ConnectPort, ServerListenPort;
     }
 }
 

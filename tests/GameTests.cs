@@ -57,7 +57,7 @@ public class GameTests
     {
         Assert.Equal("scene MultiplayerGame\nplayer 0 (-25.00, 25.00, 0.00)\nAsteroid(Clone) (0.00, 0.00, 0.00)\nName \"Ace\"\n", Play(Host));
         var transport = NetworkManager.Singleton.GetComponent<UNetTransport>();
-        Assert.Equal(("127.0.0.1", 7777, true), (transport.ConnectAddress, transport.ConnectPort, NetworkManager.Singleton.IsHost));
+        Assert.Equal(("127.0.0.1", 7777, 7777, true), (transport.ConnectAddress, transport.ConnectPort, transport.ServerListenPort, NetworkManager.Singleton.IsHost));
         var centre = Rocks.Single();
         Assert.Equal((MPAsteroid.Sizes.Chungus, 5f, 10f), (centre.Size.Value, centre.transform.localScale.x, centre.GetComponent<Rigidbody2D>().angularVelocity));
         Assert.Equal(100, Engine.Objects.Count(o => o.name == "Star(Clone)"));
@@ -75,7 +75,7 @@ public class GameTests
     public void NoGraphicsStartsADedicatedServerWithoutAShip()
     {
         Play("", "-nographics");
-        Assert.Equal("Server Started\nscene MultiplayerGame\n", output.ToString());
+        Assert.Equal("Server Started\nscene MultiplayerGame\nAsteroid(Clone) (0.00, 0.00, 0.00)\n", output.ToString());
         Assert.True(NetworkManager.Singleton.IsServer);
     }
 
@@ -191,11 +191,11 @@ public class GameTests
     }
 
     [Fact]
-    public void EscapeLeavesTheGameForTheMenuAndTheNextGameHasTheNextPlayer()
+    public void EscapeLeavesTheGameForTheMenuAndAGameHostedAfterJoiningScoresForItsOwnShip()
     {
         Assert.Equal("scene MainMenu\nhostPort \"7777\"\nplayerName \"Ace\"\n", Play(Host + "Escape"));
         Assert.False(NetworkManager.Singleton.IsServer);
-        Assert.Contains("player 1 (-25.00, 25.00, 0.00)", Then("click Multiplayer 0"));
+        Assert.Contains("Score \"Score: 1\"", Play(Join + "Escape\n" + Host + "Return\nSpace"));
     }
 
     [Fact]
