@@ -59,7 +59,7 @@ public class MPAsteroid : NetworkBehaviour
             rb.velocity = Velocity.Value;
             rb.angularVelocity = AngularVelocity.Value;
 
-            Position.OnValueChanged += onPostitionChanged;
+            Position.OnValueChanged += onPositionChanged;
             Rotation.OnValueChanged += onRotationChanged;
             Velocity.OnValueChanged += onVelocityChanged;
             AngularVelocity.OnValueChanged += onAngularVelocityChanged;
@@ -106,7 +106,7 @@ public class MPAsteroid : NetworkBehaviour
         }
     }
 
-    void onPostitionChanged(Vector3 oldPos, Vector3 newPos)
+    void onPositionChanged(Vector3 oldPos, Vector3 newPos)
     {
         transform.position = newPos;
     }

@@ -180,7 +180,7 @@ public class MPShipController : NetworkBehaviour
         PlayerName.Value = name;
     } 
 
-    void playerNameChanged(FixedString64Bytes lastName, FixedString64Bytes newName) {
+    void playerNameChanged(FixedString64Bytes oldName, FixedString64Bytes newName) {
         playerNameText.text = newName.ToString();
     }
 
