@@ -50,7 +50,7 @@ public class MPAsteroid : NetworkBehaviour
             Rotation.Value = transform.rotation.eulerAngles;
             Velocity.Value = rb.velocity;
             AngularVelocity.Value = rb.angularVelocity;
-            Health.Value = (int)Size.Value <= 2 ? (int)Size.Value + 1 : 1000;
+            Health.Value = Size.Value <= Sizes.Big ? (int)Size.Value + 1 : 1000;
         }
         else
         {
@@ -88,10 +88,10 @@ public class MPAsteroid : NetworkBehaviour
             if (Health.Value <= 0) {
                 MPController.players[collision.gameObject.GetComponent<MPShotController>().Owner.Value].GetComponent<MPShipController>().PlayerScore.Value += 1;
 
-                if ((int)Size.Value > 0) {
+                if (Size.Value > Sizes.Small) {
                     for (int i = 0; i < numSplit; i++) {
                         GameObject temp = Instantiate(asteroid, new Vector3(transform.position.x + Random.Range(-1f, 1f), transform.position.y + Random.Range(-1f, 1f), transform.position.z), Quaternion.Euler(0, 0, Random.Range(0f, 360f)));
-                        temp.GetComponent<MPAsteroid>().Size.Value = (Sizes)((int)Size.Value - 1);
+                        temp.GetComponent<MPAsteroid>().Size.Value = Size.Value - 1;
                         temp.GetComponent<NetworkObject>().Spawn();
                     }
                 }
